@@ -159,6 +159,9 @@ namespace Intel.Calnotor.Pinning.ShellExt
             calnotorVolumeName = pathRootUpperd;
         }
 
+        // Set before pinningApi, whose ItemsListManager comes back into Instance while this type
+        // is still being initialized.
+        private static object syncRoot = new object();
         /// <summary>
         /// Wrapper exceptions are swallowed and turned into defaults, so a failed call can return a
         /// null pinInfo instead of throwing.
@@ -187,7 +190,6 @@ namespace Intel.Calnotor.Pinning.ShellExt
             }
         }
 
-        private static object syncRoot = new object();
         private static volatile CalnotorAvailabilityChecker instance;
 
         #endregion

@@ -22,11 +22,16 @@ namespace Intel.Calnotor.Pinning.ShellExt
             this._pinningControl = pinningControl ?? _commonPinningControl;
         }
 
+        protected override bool CanShowOverlay(string path, FILE_ATTRIBUTE attributes)
+        {
+            return CanShowIcon(path);
+        }
+
         /// <summary>
         /// Explorer calls this for each displayed item, so cheap checks come first: empty path,
         /// availability, then volume.
         /// </summary>
-        protected override bool CanShowOverlay(string path, FILE_ATTRIBUTE attributes)
+        public virtual bool CanShowIcon(string path)
         {
             if (String.IsNullOrEmpty(path))
             {
@@ -46,7 +51,7 @@ namespace Intel.Calnotor.Pinning.ShellExt
             {
                 // A pinned file returns early; only unpinned .exe files go on to the application
                 // lookup.
-                if (_pinningControl.GetFilePinStatus(path).PinState == PinState.Pinned)
+                if (_pinningControl.GetFilePinStatus(path).PinState == PinState.PinStatePinned)
                     return true;
 
                 //App

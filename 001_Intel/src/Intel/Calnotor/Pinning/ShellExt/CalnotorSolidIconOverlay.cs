@@ -3,10 +3,8 @@ using System.Windows.Forms;
 using SharpShell.Attributes;
 using System.Drawing;
 using SharpShell.Interop;
-using SharpShell.ServerRegistration;
 using System.IO;
 using log4net;
-using Intel.Calnotor.Pinning.ShellExt.Exceptions;
 using SharpShell;
 
 namespace Intel.Calnotor.Pinning.ShellExt
@@ -21,6 +19,12 @@ namespace Intel.Calnotor.Pinning.ShellExt
     [ComVisible(true)]
     public class CalnotorSolidIconOverlay : CalnotorIconOverlay
     {
+        /// <summary>
+        /// The shared buffer of item states, one for all instances; pin and unpin actions mark
+        /// their items obsolete in it.
+        /// </summary>
+        internal static readonly ItemsStateBufferManager ItemsBufferManager = new ItemsStateBufferManager();
+
         /// <summary>
         /// Explorer calls this per displayed item; it is served from the shared buffer, and only a
         /// stale or missing entry queries the service.

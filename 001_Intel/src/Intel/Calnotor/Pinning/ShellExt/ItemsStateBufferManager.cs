@@ -126,7 +126,7 @@ namespace Intel.Calnotor.Pinning.ShellExt
             foreach (var pathInfo in pathsInfo)
             {
                 // Any state other than Pinned gives no pin.
-                bool showPin = pathInfo.PinState == PinState.Pinned;
+                bool showPin = pathInfo.PinState == PinState.PinStatePinned;
                 // The key is the name the service returned, which must match the requested path
                 // case-insensitively to be found.
                 showPinBuffer.Add(pathInfo.Name, new ShowPinLastUpdate { ShowPin = showPin, LastUpdate = now });

@@ -24,6 +24,7 @@ namespace Intel.Calnotor.Pinning.ShellExt
                 menuSet.PinningProvider.TriggerMigration();
             }
             // Icons are refreshed whatever the outcome so Explorer redraws the pin state.
+            CalnotorSolidIconOverlay.ItemsBufferManager.MarkItemsObsolete(menuSet.SelectedItems);
             RefreshIcons(menuSet.SelectedItems);
         }
         private void RefreshIcons(IEnumerable<string> selectedItems)

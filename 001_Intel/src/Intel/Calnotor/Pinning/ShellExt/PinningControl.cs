@@ -19,7 +19,7 @@ namespace Intel.Calnotor.Pinning.ShellExt
         /// Static, so every instance shares one cache; it is also the lock object for all cache
         /// reads, writes and invalidation.
         /// </summary>
-        private static CacheBuffer<string, PinFile> _filePinCache = new CacheBuffer<string, PinFile>(maxBufferSize: 3000);
+        private static CacheBuffer<string, PinFile> _filePinCache = new CacheBuffer<string, PinFile>(recordCapacity: 3000);
         private DateTime _lastStatusUpdate = DateTime.MinValue;
         private string _calnotorVolume = "";
 
