@@ -27,5 +27,19 @@ namespace EvleTix.Tests
             Assert.True(overlay.IsMemberOf(exe, 0));
             Assert.False(overlay.IsMemberOf(unpinned, 0));
         }
+
+        [Fact]
+        public void SolidOverlayKeepsItsBufferedStateUntilItIsObsolete()
+        {
+            string file = MakeFile("notes.txt");
+            IShellIconOverlayIdentifier solidOverlay = new Intel.Calnotor.Pinning.ShellExt.CalnotorSolidIconOverlay();
+            Assert.False(solidOverlay.IsMemberOf(file, 0));
+
+            // Pinned past the extension's menu, so nothing marks the buffered entry obsolete.
+            Service.PinFilesDirectories(new[] { file });
+
+            Assert.False(solidOverlay.IsMemberOf(file, 0));
+            Assert.True(((IShellIconOverlayIdentifier)new Intel.Calnotor.Pinning.ShellExt.CalnotorIconOverlay()).IsMemberOf(file, 0));
+        }
     }
 }

@@ -24,6 +24,28 @@ namespace EvleTix.Tests
             Assert.Equal(valid, checker.IsPathValid(path));
         }
 
+        /// <summary>
+        /// A new domain, so that the checker is the first of the extension's classes initialized.
+        /// </summary>
+        [Fact]
+        public void AvailabilityCheckerWorksAsTheFirstClassTouched()
+        {
+            var domain = AppDomain.CreateDomain("first-touch", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(TouchAvailabilityChecker);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void TouchAvailabilityChecker()
+        {
+            Assert.True(CalnotorAvailabilityChecker.Instance.IsCalnotorEnabled(doLog: false, immediateCheck: true));
+        }
+
         [Fact]
         public void PathHelperComparesPathsLogicallyAndMatchesVolumesByLetters()
         {
