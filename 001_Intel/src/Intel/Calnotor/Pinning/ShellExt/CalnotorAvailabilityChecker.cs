@@ -162,6 +162,7 @@ namespace Intel.Calnotor.Pinning.ShellExt
         // Set before pinningApi, whose ItemsListManager comes back into Instance while this type
         // is still being initialized.
         private static object syncRoot = new object();
+
         /// <summary>
         /// Wrapper exceptions are swallowed and turned into defaults, so a failed call can return a
         /// null pinInfo instead of throwing.
