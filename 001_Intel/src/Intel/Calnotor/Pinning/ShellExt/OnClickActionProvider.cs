@@ -23,8 +23,8 @@ namespace Intel.Calnotor.Pinning.ShellExt
                 // Migration runs only when both the file and the app action succeeded.
                 menuSet.PinningProvider.TriggerMigration();
             }
-            // Icons are refreshed whatever the outcome so Explorer redraws the pin state.
             CalnotorSolidIconOverlay.ItemsBufferManager.MarkItemsObsolete(menuSet.SelectedItems);
+            // Icons are refreshed whatever the outcome so Explorer redraws the pin state.
             RefreshIcons(menuSet.SelectedItems);
         }
         private void RefreshIcons(IEnumerable<string> selectedItems)
