@@ -30,6 +30,18 @@ namespace EvleTix.Tests
         }
 
         [Fact]
+        public void OtherPinErrorsFailThePinAndAreNotified()
+        {
+            var pinningApi = new EvleTixPinningApiWrapper(loggingEnabled: true, listManager: new ItemsListManager());
+
+            // Deleted between the right-click and the click: the service cannot pin it.
+            pinningApi.PinFilesDirectories(new[] { Dir + "/deleted.txt" });
+
+            Assert.False(pinningApi.LastActionSucceeded);
+            Assert.Equal("Pinninge error", Presenter.Shown[Presenter.Shown.Count - 1].Message);
+        }
+
+        [Fact]
         public void SuppressTimePolicyShowsOnePerLevelAndIntervalButImmediatelyLevelsAlways()
         {
             var policy = new SuppressTimePolicy();

@@ -46,6 +46,33 @@ namespace EvleTix.Tests
             Assert.True(CalnotorAvailabilityChecker.Instance.IsCalnotorEnabled(doLog: false, immediateCheck: true));
         }
 
+        /// <summary>
+        /// A domain with no entry assembly, as in a native host such as Explorer.
+        /// </summary>
+        [Fact]
+        public void SharpShellLoggerWritesWithNoEntryAssembly()
+        {
+            var domain = AppDomain.CreateDomain("native-host", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(LogFromNativeHost);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void LogFromNativeHost()
+        {
+            Assert.Null(System.Reflection.Assembly.GetEntryAssembly());
+            string message = Guid.NewGuid().ToString();
+
+            SharpShell.Helpers.logger.log(message);
+
+            Assert.Contains(message, System.IO.File.ReadAllText(SharpShell.Helpers.logger.log_path));
+        }
+
         [Fact]
         public void PathHelperComparesPathsLogicallyAndMatchesVolumesByLetters()
         {

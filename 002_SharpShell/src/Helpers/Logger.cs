@@ -4,7 +4,9 @@ namespace SharpShell.Helpers
 {
     static class logger
     {
-        public static string log_path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location), "SharpShellDll.log");
+        // A native host such as Explorer has no managed entry assembly; the log then goes beside
+        // this assembly.
+        public static string log_path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName((System.Reflection.Assembly.GetEntryAssembly() ?? typeof(logger).Assembly).Location), "SharpShellDll.log");
         private static object _lock = new object();
 
         public static void log(string message)
@@ -25,9 +27,8 @@ namespace SharpShell.Helpers
                     // regional settings.
                     string daytext = d.ToString("d",
                                                 System.Globalization.DateTimeFormatInfo.InvariantInfo);
-                    // This is a 12-hour clock with no AM/PM marker, so 13:05:07.123456 is written
-                    // as 01.05.07.123456.
-                    string timetext = d.ToString("hh.mm.ss.ffffff");
+                    // This is a 24-hour clock, so 13:05:07.123456 is written as 13.05.07.123456.
+                    string timetext = d.ToString("HH.mm.ss.ffffff");
                     log.WriteLine(daytext + " " + timetext + " [SharpShell.SharpIconOverlayHandler] : " + message);
 
                     // Flush and close
@@ -39,6 +40,11 @@ namespace SharpShell.Helpers
             {
                 // Logging failures are only written to the console and never reach the caller.
                 System.Console.Write("Logging error: " + e.ToString());
+            }
+            finally
+            {
+                // Closed on a failed write too, so the file is not left open.
+                log?.Close();
             }
         }
     }

@@ -40,7 +40,6 @@ namespace EvleTix.Notifications
 
             timer.Interval = TimeSpan.FromSeconds(showDurationS);
             timer.Tick += new EventHandler(timer_Tick);
-            timer.Start();
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace EvleTix.Notifications
                 case NotificationType.PinningGeneralWarning:
                     {
                         Message = "Pinning warning";
-                        Level = NotificationLevel.Error;
+                        Level = NotificationLevel.Warning;
                         break;
                     }
                 case NotificationType.PinningGeneralError:

@@ -15,6 +15,10 @@ namespace EvleTix.Notifications.Presenters
         /// Show.
         /// </summary>
         static NotifyIcon _nIcon;
+        /// <summary>
+        /// Counts the balloons shown; only the task of the latest one hides the shared icon.
+        /// </summary>
+        static int _lastBalloonId;
         private void CreateNotificationIcon()
         {
             _nIcon = new NotifyIcon();
@@ -32,13 +36,18 @@ namespace EvleTix.Notifications.Presenters
             {
                 int timeoutMs = 10000;
                 _nIcon.Visible = true;
+                int balloonId = Interlocked.Increment(ref _lastBalloonId);
                 // The task sleeps for the balloon timeout before hiding the icon, so the icon
-                // stays about 10 seconds; exceptions inside the task are not caught by this try.
+                // stays about 10 seconds after the latest balloon; exceptions inside the task are
+                // not caught by this try.
                 Task.Run(() =>
                 {
                     _nIcon.ShowBalloonTip(timeoutMs, notification.Title, notification.Message, ToolTipIcon.Warning);
                     Thread.Sleep(timeoutMs);
-                    _nIcon.Visible = false;
+                    if (balloonId == _lastBalloonId)
+                    {
+                        _nIcon.Visible = false;
+                    }
                 });
             }
             catch(Exception e){

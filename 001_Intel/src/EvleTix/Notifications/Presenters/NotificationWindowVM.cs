@@ -3,6 +3,7 @@ using System.Windows.Media.Imaging;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Drawing;
+using System.Runtime.InteropServices;
 using System.Windows.Interop;
 using EvleTix.Notifications.Policies;
 
@@ -44,15 +45,24 @@ namespace EvleTix.Notifications.Presenters
             DoNotShowAgainSelected = false;
         }
 
+        [DllImport("gdi32.dll")] private static extern bool DeleteObject(IntPtr hObject);
+
         private BitmapSource ImageFromIcon(Icon icon)
         {
             // Converts the icon to a GDI bitmap handle and then to a WPF BitmapSource covering the
             // whole image.
-            return Imaging.CreateBitmapSourceFromHBitmap(
-                icon.ToBitmap().GetHbitmap(),
-                IntPtr.Zero,
-                System.Windows.Int32Rect.Empty,
-                BitmapSizeOptions.FromEmptyOptions());
+            using (Bitmap bitmap = icon.ToBitmap())
+            {
+                IntPtr hBitmap = bitmap.GetHbitmap();
+                BitmapSource source = Imaging.CreateBitmapSourceFromHBitmap(
+                    hBitmap,
+                    IntPtr.Zero,
+                    System.Windows.Int32Rect.Empty,
+                    BitmapSizeOptions.FromEmptyOptions());
+                // The BitmapSource holds its own copy, so the GDI handle is released.
+                DeleteObject(hBitmap);
+                return source;
+            }
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

@@ -32,15 +32,19 @@ namespace Intel.Calnotor.Pinning.ShellExt
 
         public bool IsCalnotorEnabled(bool doLog, bool immediateCheck = false)
         {
-            DateTime now = DateTime.Now;
-            // Example: with a 20-second period, calls at 0s and 15s share one check and a call at
-            // 25s rechecks; immediateCheck always rechecks.
-            if (immediateCheck || (now - lastVerificationTime) > varificationPeriod)
+            // Under the lock, so no thread reads the state while another refreshes it.
+            lock (syncRoot)
             {
-                CheckCalnotorCallDll(doLog);
-                lastVerificationTime = now;
+                DateTime now = DateTime.Now;
+                // Example: with a 20-second period, calls at 0s and 15s share one check and a call at
+                // 25s rechecks; immediateCheck always rechecks.
+                if (immediateCheck || (now - lastVerificationTime) > varificationPeriod)
+                {
+                    CheckCalnotorCallDll(doLog);
+                    lastVerificationTime = now;
+                }
+                return calnotorEnabled;
             }
-            return calnotorEnabled;
         }
 
         public bool CheckIfAnyPathIsValid(IEnumerable<string> paths)

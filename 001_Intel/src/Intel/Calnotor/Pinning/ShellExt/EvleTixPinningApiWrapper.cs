@@ -199,8 +199,14 @@ namespace Intel.Calnotor.Pinning.ShellExt
                             Log4NetMediator.Logger.Warn(e.Message);
                         }
                         break;
-                    // Other pin errors are dropped silently and still count as success.
+                    // Other pin errors mark the action failed and show the general error balloon.
                     default:
+                        LastActionSucceeded = false;
+                        if (loggingEnabled)
+                        {
+                            Log4NetMediator.Logger.Error(e.Message);
+                            NotificationDispatcher.Instance.Dispatch(new UserBallonNotification(NotificationType.PinningGeneralError));
+                        }
                         break;
                 };
             }

@@ -169,7 +169,10 @@ namespace Intel.Calnotor.Pinning.ShellExt
             catch (Exception ex)
             {
                 Log4NetMediator.Logger.Error(ex.Message);
-                return null;
+
+                // As with files: a service failure yields an empty list, so no application counts
+                // as pinned.
+                return new List<PinApplication>();
             }
             return appsList;
         }

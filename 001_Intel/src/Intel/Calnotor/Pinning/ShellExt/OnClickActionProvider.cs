@@ -34,6 +34,7 @@ namespace Intel.Calnotor.Pinning.ShellExt
                 var unmanagedPointer = Marshal.StringToHGlobalUni(path);
                 // SHCNE_UPDATEITEM with SHCNF_PATHW: the item is given as a wide-character path.
                 SHChangeNotify( 0x00002000, 0x0005, unmanagedPointer, IntPtr.Zero);
+                Marshal.FreeHGlobal(unmanagedPointer);
             }
         }
     }

@@ -133,8 +133,11 @@ namespace Intel.Calnotor.Pinning.ShellExt
 
             if (wasAvailable != _isPinningAvailable)
             {
-                // Not under the cache lock, and this can run on a background task.
-                _filePinCache.InvalidateCache();
+                // Under the cache lock, since this can run on a background task.
+                lock (_filePinCache)
+                {
+                    _filePinCache.InvalidateCache();
+                }
             }
 
             return _isPinningAvailable;
