@@ -30,15 +30,7 @@ namespace EvleTix.Tests
         [Fact]
         public void AvailabilityCheckerWorksAsTheFirstClassTouched()
         {
-            var domain = AppDomain.CreateDomain("first-touch", null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                domain.DoCallBack(TouchAvailabilityChecker);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            RunInNewDomain(TouchAvailabilityChecker);
         }
 
         private static void TouchAvailabilityChecker()
@@ -52,15 +44,7 @@ namespace EvleTix.Tests
         [Fact]
         public void SharpShellLoggerWritesWithNoEntryAssembly()
         {
-            var domain = AppDomain.CreateDomain("native-host", null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                domain.DoCallBack(LogFromNativeHost);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            RunInNewDomain(LogFromNativeHost);
         }
 
         private static void LogFromNativeHost()
@@ -71,6 +55,19 @@ namespace EvleTix.Tests
             SharpShell.Helpers.logger.log(message);
 
             Assert.Contains(message, System.IO.File.ReadAllText(SharpShell.Helpers.logger.log_path));
+        }
+
+        private static void RunInNewDomain(CrossAppDomainDelegate callBack)
+        {
+            var domain = AppDomain.CreateDomain("test", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(callBack);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
         }
 
         [Fact]
