@@ -14,7 +14,7 @@ namespace Intel.Calnotor.Pinning.ShellExt
             return File.Exists(path);
         }
 
-        public bool DictionaryExists(string path)
+        public bool DirectoryExists(string path)
         {
             return Directory.Exists(path);
         }

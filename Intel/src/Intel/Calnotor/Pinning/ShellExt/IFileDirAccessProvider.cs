@@ -13,7 +13,7 @@ namespace Intel.Calnotor.Pinning.ShellExt
         /// <summary>
         /// Checks that a directory exists; the collector calls it on the executable's folder.
         /// </summary>
-        bool DictionaryExists(string path);
+        bool DirectoryExists(string path);
 
         IEnumerable<string> EnumerateFiles(string path);
 

@@ -58,7 +58,7 @@ namespace Intel.Calnotor.Pinning.ShellExt
                 // The folder holding the executable becomes the root that is scanned.
                 string rootFolder = fileDirAccessProvider.GetDirectoryName(filePath);
 
-                if (!fileDirAccessProvider.DictionaryExists(rootFolder) ||
+                if (!fileDirAccessProvider.DirectoryExists(rootFolder) ||
                     !fileDirAccessProvider.FileExists(filePath))
                 {
                     return new PreFetchingItemsCollection(filePath, string.Empty, PreFechingCollectionStatus.NotToUse);
