@@ -76,11 +76,9 @@ namespace Intel.Calnotor.Pinning.ShellExt
 
         public bool IsPathValid(string path)
         {
-            var pathRoot = Path.GetPathRoot(path);
             // Roots are reduced to letters, spaces and dashes and uppercased, so "c:\" becomes
             // "C", matching how ResolveOpteneVolumeName stores the volume.
-            var pathRootClearer = removeNonAZ.Replace(pathRoot, "");
-            var pathRootUpperd = pathRootClearer.ToUpper();
+            var pathRootUpperd = removeNonAZ.Replace(Path.GetPathRoot(path), "").ToUpper();
 
             if (pathRootUpperd.Equals(calnotorVolumeName))
             {
@@ -158,9 +156,7 @@ namespace Intel.Calnotor.Pinning.ShellExt
 
         private void ResolveOpteneVolumeName(PinInfo pinInfo)
         {
-            var pathRootClearer = removeNonAZ.Replace(pinInfo.VolumeName, "");
-            var pathRootUpperd = pathRootClearer.ToUpper();
-            calnotorVolumeName = pathRootUpperd;
+            calnotorVolumeName = removeNonAZ.Replace(pinInfo.VolumeName, "").ToUpper();
         }
 
         // Set before pinningApi, whose ItemsListManager comes back into Instance while this type

@@ -139,8 +139,7 @@ namespace Intel.Calnotor.Pinning.ShellExt
         private IEnumerable<string> ResolveLnkShortcuts(IEnumerable<string> originalPaths)
         {
             // The suffix test ignores case, so ".LNK" is resolved as well.
-            var resolvedPaths = originalPaths.Select(x => x.EndsWith(".lnk", StringComparison.CurrentCultureIgnoreCase) ? ResolveLnk(x) : x);
-            return resolvedPaths;
+            return originalPaths.Select(x => x.EndsWith(".lnk", StringComparison.CurrentCultureIgnoreCase) ? ResolveLnk(x) : x);
         }
 
         private string ResolveLnk(String lnkPath)

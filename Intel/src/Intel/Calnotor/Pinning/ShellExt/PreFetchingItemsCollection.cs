@@ -20,7 +20,6 @@ namespace Intel.Calnotor.Pinning.ShellExt
             this.initialPath = path;
             this.RootFolder = foler;
             this.CollectionStatus = status;
-            return;
         }
 
         public void AddItem(string item, long size)

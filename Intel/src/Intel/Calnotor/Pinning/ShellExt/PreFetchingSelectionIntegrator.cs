@@ -29,8 +29,7 @@ namespace Intel.Calnotor.Pinning.ShellExt
 
             // Distinct removes items that appear more than once, such as an .exe that was selected
             // and also found in its folder scan.
-            IEnumerable<string> integratedSelectionDistinct = integratedSelection.Distinct();
-            return integratedSelectionDistinct.ToList();
+            return integratedSelection.Distinct().ToList();
         }
     }
 }
